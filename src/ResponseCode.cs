@@ -1,0 +1,10 @@
+/// <summary>
+/// Values equal HTTP status codes, so a received status casts directly.
+/// </summary>
+public enum ResponseCode
+{
+    Success = 200,
+    Invalid = 400,
+    NotAuthorized = 401,
+    Server = 500
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class tessssst : MonoBehaviour
+{
+    public GameObject Fx, Frog;
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.Space))
+        {
+            Quaternion rot = new Quaternion(0, 0, 0, 0);
+            GameObject go = Instantiate(Fx, Frog.transform.position, Fx.transform.rotation);
+            go.GetComponent<ParticleSystem>().Play();
+        }
+    }
+}

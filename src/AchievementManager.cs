@@ -89,7 +89,7 @@ public class AchievementManager : MonoBehaviour
 
         PanelBuy.Instance.Buy(request, (res) =>
         {
-            if (res.error.code == API_ERROR.NO_ERROR)
+            if (res.error.code == ResponseCode.OK)
             {
                 UiManager.Instance.PlayToast();
                 Unlock();

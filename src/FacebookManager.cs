@@ -231,7 +231,7 @@ public class FacebookManager : MonoBehaviour {
                     
 
 
-                    if (PanelFB.Instance.MyState == PanelState.Opened)
+                    if (PanelFB.Instance.MyState == PanelState.Open)
                     {
                         PanelFB.Instance.Close();
                     }

@@ -121,6 +121,7 @@ public class FrogController : MonoBehaviour
     
 	void OnCollisionEnter(Collision collision)
 	{
+		isJumping = false;
 	}
     
 	void OnCollisionExit(Collision collision)

@@ -16,7 +16,7 @@ public class PanelLang : MonoBehaviour
 
     public void OpenClose()
     {
-        if(GameManager.Instance.gameState == GameState.Start)
+        if(GameManager.Instance.gameState == GameState.BeforeStart)
         {
             if (MyState == PanelState.Closed)
             {

@@ -63,7 +63,7 @@ public class PushManager : MonoBehaviour {
 
             ApiManager.Instance.SetupDevice(PlayerID, DeviceID, (Response e) => {
 
-                if (e.error.code == ErrorCodes.None)
+                if (e.error.code == ResponseCode.OK)
                 {
                     PlayerIDSet = true;
                     DeviceIDSet = true;

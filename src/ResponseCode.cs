@@ -3,6 +3,7 @@
 /// </summary>
 public enum ResponseCode
 {
+    OK = 0,
     Success = 200,
     Invalid = 400,
     NotAuthorized = 401,

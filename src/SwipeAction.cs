@@ -32,9 +32,9 @@ public struct SwipeAction
             string.Format(
                 "[SwipeAction: {0}, From {1}, To {2}, Delta {3}, Time {4:0.00}s]",
                 direction,
-                rawDirection,
                 startPosition,
                 endPosition,
+                rawDirection,
                 duration);
     }
 

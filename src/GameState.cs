@@ -1,0 +1,9 @@
+public enum GameState
+{
+    BeforeStart,
+    inProgress,
+    Shop,
+    Pause,
+    Continue,
+    GameOver
+}

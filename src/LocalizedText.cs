@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class LocalizedText : MonoBehaviour
+{
+    public string key;
+
+    void Start()
+    {
+        GetComponent<Text>().text = LocalizationManager.instance.GetLocalizedValue(key);
+    }
+}

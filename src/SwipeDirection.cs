@@ -1,0 +1,8 @@
+public enum SwipeDirection
+{
+    None,
+    Up,
+    Down,
+    Left,
+    Right
+}

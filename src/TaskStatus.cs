@@ -1,0 +1,6 @@
+public enum TaskStatus
+{
+    Pending,
+    InProgress,
+    Done
+}

@@ -1,0 +1,63 @@
+// Stand-in for Unity Ads (UnityEngine.Monetization), an ad service that is not rebuilt here: an ad
+// is ready once initialized while the device is online. Showing one pauses the app; on the next
+// frame the ad has played to its end and the app resumes.
+using UnityStandIn;
+
+namespace UnityEngine.Monetization
+{
+    public enum ShowResult
+    {
+        Finished,
+        Skipped,
+        Failed
+    }
+
+    public delegate void ShowAdFinishCallback(ShowResult result);
+
+    public struct ShowAdCallbacks
+    {
+        public ShowAdFinishCallback finishCallback;
+    }
+
+    public class PlacementContent
+    {
+    }
+
+    public class ShowAdPlacementContent : PlacementContent
+    {
+        public void Show(ShowAdCallbacks callbacks)
+        {
+            Engine.Events.Add("ad playing");
+            Engine.SendAll("OnApplicationPause", true);
+            Engine.nextFrame.Add(() =>
+            {
+                Engine.Events.Add("ad finished");
+                if (callbacks.finishCallback != null)
+                {
+                    callbacks.finishCallback(ShowResult.Finished);
+                }
+                Engine.SendAll("OnApplicationPause", false);
+            });
+        }
+    }
+
+    public static class Monetization
+    {
+        static bool initialized;
+
+        public static void Initialize(string gameId, bool testMode)
+        {
+            initialized = true;
+        }
+
+        public static bool IsReady(string placementId)
+        {
+            return initialized && Engine.Online;
+        }
+
+        public static PlacementContent GetPlacementContent(string placementId)
+        {
+            return IsReady(placementId) ? new ShowAdPlacementContent() : null;
+        }
+    }
+}

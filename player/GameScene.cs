@@ -157,6 +157,7 @@ namespace Player
             PlatformsManager platforms = Make("PlatformsManager", managers).AddComponent<PlatformsManager>();
             platforms.Weights = new List<float> { 100, 0, 0, 0 };
             platforms.piranahWeight = 50;
+            platforms.MinDistanceBetweenPlatforms = 17;
             platforms.clips = new List<AnimationClip> { Named<AnimationClip>("UPDOWN"), Named<AnimationClip>("DOWNUP") };
             platforms.platforms = new List<Transform>();
             platforms.matrials = new List<Material>();

@@ -202,8 +202,8 @@ namespace Player
                 + string.Concat(player.Accessories.Where(a => a.activeSelf).Select(a => " with " + a.name));
             state["frog facing"] = (frog.rotation * Vector3.forward).ToString();
             LandingScript on = frog.parent == null ? null : frog.parent.GetComponent<LandingScript>();
-            state["frog"] = on != null ? "on platform " + on.mynum : frog.parent != null && frog.parent.GetComponent<PiranahJump>() != null ? "held by a piranha"
-                : frog.position.y < GameScene.WaterTop ? "in the water" : "in the air";
+            state["frog"] = frog.position.y < GameScene.WaterTop ? "in the water" : on != null ? "on platform " + on.mynum
+                : frog.parent != null && frog.parent.GetComponent<PiranahJump>() != null ? "held by a piranha" : "in the air";
             LandingScript next = player.tar.parent.parent.GetComponent<LandingScript>();
             state["next platform"] = next.mynum + " (" + next.myType + (next.transform.Find("FireFly").gameObject.activeSelf ? ", firefly" : "") + ")";
             state["aim"] = Aim();

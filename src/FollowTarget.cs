@@ -9,6 +9,7 @@ public class FollowTarget : MonoBehaviour
 
     void Start()
     {
+        Stop = false;
         offset = transform.position - target.position;
     }
 

@@ -52,7 +52,7 @@ namespace UnityStandIn
         /// </summary>
         public static void Reset()
         {
-            objects.ForEach(o => o.destroyed = true);
+            objects.ForEach(o => o.components.ForEach(c => c.destroyed = o.destroyed = true));
             objects = new List<GameObject>();
             behaviours = new List<MonoBehaviour>();
             toDestroy = new List<UnityEngine.Object>();

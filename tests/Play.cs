@@ -38,6 +38,15 @@ namespace Tests
             return Do("swipe 540 584 " + (PlayerController.Instance.tar.position.x > 0 ? 0 : 1080) + " 1900", "wait 1.5");
         }
 
+        // The player's info as the server has it, asked through the game's own ApiManager.
+        public static Value Server()
+        {
+            Value value = null;
+            ApiManager.Instance.GetInfos(r => value = r.data.value);
+            Do("wait 0.1");
+            return value;
+        }
+
         public static LandingScript Next()
         {
             return PlayerController.Instance.tar.parent.parent.GetComponent<LandingScript>();

@@ -76,6 +76,7 @@ namespace UnityStandIn
                 }
             }
             activeScene = name;
+            Events.Add("scene loaded: " + name);
             loading = true;
             scenes[name]();
             loading = false;

@@ -182,7 +182,7 @@ namespace Player
             state["state"] = GameManager.Instance.gameState.ToString();
             foreach (Text text in GameScene.Canvas.GetComponentsInChildren<Text>())
             {
-                state[text.name] = text.text;
+                state[text.name] = text.text.Replace("\n", " ");
             }
             foreach (Button button in GameScene.Canvas.GetComponentsInChildren<Button>())
             {

@@ -46,15 +46,14 @@ namespace UnityEngine
             t.gameObject.kept = true;
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
         {
-            GameObject go = original is GameObject ? (GameObject)(Object)original : ((Component)(Object)original).gameObject;
-            GameObject clone = go.Clone(null);
-            clone.name = go.name + "(Clone)";
+            GameObject clone = original.Clone(null);
+            clone.name = original.name + "(Clone)";
             clone.transform.position = position;
             clone.transform.rotation = rotation;
             Engine.Activated(clone);
-            return original is GameObject ? (T)(Object)clone : (T)(Object)clone.GetComponent(original.GetType());
+            return clone;
         }
 
         internal Object CloneObject() { return (Object)MemberwiseClone(); }
@@ -194,11 +193,6 @@ namespace UnityEngine
                 Component copy = (Component)c.CloneObject();
                 copy.gameObject = go;
                 go.components.Add(copy);
-                if (copy is MonoBehaviour)
-                {
-                    Engine.behaviours.Add((MonoBehaviour)copy);
-                    ((MonoBehaviour)copy).ResetState();
-                }
             }
             Transform t = go.transform;
             t.children = new List<Transform>();
@@ -218,28 +212,19 @@ namespace UnityEngine
 
     public class Component : Object
     {
-        internal GameObject owner;
-
-        public GameObject gameObject
-        {
-            get { return owner; }
-            internal set { owner = value; }
-        }
-
-        public Transform transform { get { return owner.transform; } }
+        public GameObject gameObject { get; internal set; }
+        public Transform transform { get { return gameObject.transform; } }
 
         public override string name
         {
-            get { return owner.name; }
-            set { owner.name = value; }
+            get { return gameObject.name; }
+            set { gameObject.name = value; }
         }
 
-        public string tag { get { return owner.tag; } }
-
-        public T GetComponent<T>() where T : class { return owner.GetComponent<T>(); }
-        public T GetComponentInChildren<T>() where T : class { return owner.GetComponentInChildren<T>(); }
-        public T GetComponentInParent<T>() where T : class { return owner.GetComponentInParent<T>(); }
-        public T[] GetComponentsInChildren<T>() where T : class { return owner.GetComponentsInChildren<T>(); }
+        public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
+        public T GetComponentInChildren<T>() where T : class { return gameObject.GetComponentInChildren<T>(); }
+        public T GetComponentInParent<T>() where T : class { return gameObject.GetComponentInParent<T>(); }
+        public T[] GetComponentsInChildren<T>() where T : class { return gameObject.GetComponentsInChildren<T>(); }
     }
 
     public class Transform : Component
@@ -329,15 +314,8 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal List<Coroutine> coroutines = new List<Coroutine>();
+        internal readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal bool awoken, started;
-
-        internal void ResetState()
-        {
-            coroutines = new List<Coroutine>();
-            awoken = false;
-            started = false;
-        }
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -392,11 +370,7 @@ namespace UnityEngine
                 {
                     return false;
                 }
-                if (waitingFor is WaitForSeconds)
-                {
-                    return Engine.time + 1e-4 >= resumeAt;
-                }
-                return waitingFor is AsyncOperation ? ((AsyncOperation)waitingFor).isDone : true;
+                return !(waitingFor is WaitForSeconds) || Engine.time + 1e-4 >= resumeAt;
             }
         }
 
@@ -442,11 +416,7 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
@@ -456,9 +426,9 @@ namespace UnityEngine
         }
     }
 
-    public class AsyncOperation : YieldInstruction
+    // A web request's operation is done by the time the coroutine waiting on it resumes.
+    public class AsyncOperation
     {
-        public bool isDone { get; internal set; }
     }
 
     [AttributeUsage(AttributeTargets.Field)]

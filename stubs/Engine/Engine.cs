@@ -225,8 +225,8 @@ namespace UnityStandIn
             }
         }
 
-        // Awake and OnEnable for the behaviours of an object that is now active, as the engine
-        // does when an object is created or first activated.
+        // Awake for the behaviours of an object that is now active, as the engine does when an
+        // object is created or first activated.
         internal static void Activated(GameObject go)
         {
             if (loading || !go.activeInHierarchy)
@@ -239,10 +239,6 @@ namespace UnityStandIn
                 {
                     b.awoken = true;
                     Send(b, "Awake");
-                    if (b.enabled)
-                    {
-                        Send(b, "OnEnable");
-                    }
                 }
             }
             foreach (Transform child in go.transform.children.ToList())

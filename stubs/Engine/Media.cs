@@ -17,12 +17,10 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        public string state;
         internal readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 
         public void Play(string stateName)
         {
-            state = stateName;
             Engine.Events.Add("animation " + name + ": " + stateName);
         }
 

@@ -76,7 +76,7 @@ namespace UnityEngine.Networking
                 isNetworkError = true;
                 downloadHandler.text = "";
             }
-            return new UnityWebRequestAsyncOperation { isDone = true };
+            return new UnityWebRequestAsyncOperation();
         }
 
         public void Dispose()

@@ -10,14 +10,12 @@ namespace UnityEngine
 {
     public enum ForceMode
     {
-        Force = 0,
         Impulse = 1
     }
 
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0,
         FreezeRotationX = 16,
         FreezeRotation = 112
     }
@@ -30,9 +28,10 @@ namespace UnityEngine
         public Vector3 velocity;
         public RigidbodyConstraints constraints;
 
+        // The scripts push only with impulses.
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            velocity += force / mass * (mode == ForceMode.Impulse ? 1 : Time.deltaTime);
+            velocity += force / mass;
         }
     }
 

@@ -17,8 +17,7 @@ namespace Facebook.Unity
 
     public enum HttpMethod
     {
-        GET,
-        POST
+        GET
     }
 
     public interface IResult

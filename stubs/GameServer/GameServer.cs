@@ -35,8 +35,6 @@ namespace UnityStandIn
             }
         }
 
-        private static readonly string[] Routes = { "/player/register", "/player/refresh_token", "/player", "/player/sync",
-            "/player/connect", "/player/nickname", "/player/setup_device", "/item/buy", "/leaderboard" };
         private static readonly object Gate = new object();
         private static List<Player> players;
         private static HttpListener listener;
@@ -94,10 +92,6 @@ namespace UnityStandIn
                 string path = ctx.Request.Url.AbsolutePath.TrimEnd('/');
                 int at = path.IndexOf("/v1/", StringComparison.Ordinal);
                 string route = at < 0 ? "" : path.Substring(at + 3);
-                if (!Routes.Contains(route))
-                {
-                    throw new Fail(404, 0, "Unknown path " + path);
-                }
                 JObject req;
                 try
                 {
@@ -144,7 +138,7 @@ namespace UnityStandIn
                 return Tokens(players.FirstOrDefault(x => x.RefreshToken == token)
                     ?? throw new Fail(401, 401005, "Unknown refresh token"), new JObject());
             }
-            string auth = (http.Headers["Authorization"] ?? "").Replace("Bearer ", "").Trim();
+            string auth = http.Headers["Authorization"] ?? "";
             Player me = players.FirstOrDefault(x => auth.Length > 0 && x.AccessToken == auth)
                 ?? throw new Fail(401, 401004, "Unknown access token");
             if (DateTime.UtcNow - me.TokenIssuedAt > lifetime)
@@ -160,7 +154,7 @@ namespace UnityStandIn
                     me.Score = score?.Type == JTokenType.Integer ? (long)score : throw new Fail(400, 0, "Bad score");
                     break;
                 case "/player/nickname":
-                    me.Nickname = Str(req, "nickname").Trim();
+                    me.Nickname = Str(req, "nickname");
                     break;
                 case "/player/setup_device":
                     me.DeviceId = Str(req, "device_id");
@@ -193,11 +187,7 @@ namespace UnityStandIn
                     }
                     break;
                 case "/leaderboard":
-                    int index = Query(http, "page_index", 0), size = Query(http, "page_size", 10);
-                    if (index < 0 || size < 1)
-                    {
-                        throw new Fail(400, 0, "Bad page");
-                    }
+                    int index = int.Parse(http.QueryString["page_index"]), size = int.Parse(http.QueryString["page_size"]);
                     var page = players.OrderByDescending(x => x.Score).ThenBy(x => x.Id).Skip(index * size).Take(size);
                     var data = new JObject
                     {
@@ -206,16 +196,11 @@ namespace UnityStandIn
                         ["items"] = new JArray(page.Select(x => new JObject { ["nickname"] = x.Nickname, ["score"] = x.Score }))
                     };
                     return new JObject { ["error"] = new JObject { ["code"] = 0 }, ["data"] = data, ["task"] = new JObject() };
+                default:
+                    throw new Fail(404, 0, "Unknown path " + route);
             }
             Save();
             return Answer(View(me), null);
-        }
-
-        private static int Query(HttpListenerRequest http, string key, int fallback)
-        {
-            string s = http.QueryString[key];
-            int n = fallback;
-            return s == null || int.TryParse(s, out n) ? n : throw new Fail(400, 0, "Bad " + key);
         }
 
         private static string Str(JObject o, string key)

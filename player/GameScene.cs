@@ -153,7 +153,7 @@ namespace Player
 
             // Twelve platforms: the root at PlatformPosition, the model below it with its top at
             // y -7.29 and its landing trigger there, the four type children and the Target as
-            // child 4, and a firefly.
+            // child 4, and a firefly with its own body, so its trigger is not the landing one.
             PlatformsManager platforms = Make("PlatformsManager", managers).AddComponent<PlatformsManager>();
             platforms.Weights = new List<float> { 100, 0, 0, 0 };
             platforms.piranahWeight = 50;
@@ -181,6 +181,7 @@ namespace Player
                 Make("Target", model.transform, 0, 3, 0);
                 GameObject firefly = Make("FireFly", p.transform, active: false);
                 firefly.AddComponent<FireFly>();
+                firefly.AddComponent<Rigidbody>().isKinematic = true;
                 Box(firefly, new Vector3(0, 1.7f, 0), new Vector3(6.2f, 1.5f, 6.2f), true);
                 platforms.platforms.Add(p.transform);
             }

@@ -50,6 +50,15 @@ namespace Player
             { "push", () => PushManager.Instance.SetUpDevice() }
         };
 
+        // The commands that take arguments, as the README writes them.
+        static readonly Dictionary<string, string> usages = new Dictionary<string, string>
+        {
+            { "wait", "wait S" },
+            { "swipe", "swipe X1 Y1 X2 Y2 [S]" },
+            { "press", "press NAME" },
+            { "fb-user", "fb-user FIRST LAST EMAIL" }
+        };
+
         /// <summary>
         /// Starts the program: the server stand-in (unless a server URL is given) and the scene.
         /// </summary>
@@ -83,6 +92,13 @@ namespace Player
             if (w.Length == 0)
             {
                 return "";
+            }
+            string usage;
+            float parsed;
+            if (usages.TryGetValue(w[0], out usage) && (w.Length < usage.Split(' ').Count(a => a[0] != '[')
+                || (w[0] == "wait" || w[0] == "swipe") && !w.Skip(1).All(a => float.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture, out parsed))))
+            {
+                return "usage: " + usage + "\n";
             }
             Func<int, float> number = i => float.Parse(w[i], CultureInfo.InvariantCulture);
             switch (w[0])

@@ -52,12 +52,19 @@ namespace Tests
         public void LandingOnAFireflyAddsTenSeconds()
         {
             Play.Start();
+            for (int i = 0; i < 5; i++)
+            {
+                Play.Jump();
+            }
             Play.Next().transform.Find("FireFly").gameObject.SetActive(true);
 
             string landed = Play.Jump();
 
             Assert.Contains("sound: Collect", landed);
-            Assert.Contains("Time: 69", landed);
+            // Six seconds gone, and platforms 3 and 5 had fireflies of their own.
+            Assert.Contains("Time: 84", landed);
+            Assert.Contains("frog: on platform 7", landed);
+            Assert.Contains("frog: on platform 8", Play.Jump());
         }
 
         [Fact]

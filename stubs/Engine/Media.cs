@@ -17,8 +17,6 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        internal readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-
         public void Play(string stateName)
         {
             Engine.Events.Add("animation " + name + ": " + stateName);
@@ -26,7 +24,6 @@ namespace UnityEngine
 
         public void SetBool(string parameter, bool value)
         {
-            bools[parameter] = value;
         }
 
         public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layer)

@@ -7,8 +7,6 @@ public class OneSignal
 {
     public enum OSInFocusDisplayOption
     {
-        None,
-        InAppAlert,
         Notification
     }
 

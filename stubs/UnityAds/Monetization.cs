@@ -8,7 +8,6 @@ namespace UnityEngine.Monetization
     public enum ShowResult
     {
         Finished,
-        Skipped,
         Failed
     }
 

@@ -149,7 +149,6 @@ public class AdsManager : MonoBehaviour
         }
 
         _playerSeeingAd = true;
-        isVideoSeen = true;
     }
 
     void FinishCallback(ShowResult result)

@@ -454,6 +454,10 @@ public class ApiManager : MonoBehaviour
                 Init();
                 GameManager.Instance.DoOver();
             }
+            else
+            {
+                callback(www);
+            }
         }
         else
         {

@@ -49,7 +49,7 @@ public class EnviromentController : MonoBehaviour
             startTime = Time.time;
         }
 
-        baseColor = Color.Lerp(color[i], color[i], lastT);
+        baseColor = Color.Lerp(color[i], color[(i + 1) % 10], lastT);
 
         emission = floor + Mathf.PingPong(Time.time * speed, ceiling - floor);
         envLight.SetFloat("_MKGlowPower", emission);

@@ -84,14 +84,14 @@ public class FrogController : MonoBehaviour
 		rb = GetComponent<Rigidbody>();
     }
 
-    void FixedUpdate()
+    void Update()
     {
 		if(Input.GetMouseButtonDown(0))
 		{
 			touchTimeStart = Time.time;
 			startPos = Input.mousePosition;
             startPos.z = Camera.main.nearClipPlane + 0.1f;
-            startPos = Camera.main.ViewportToWorldPoint(startPos);
+            startPos = Camera.main.ScreenToWorldPoint(startPos);
 		}
 
 		if(Input.GetMouseButtonUp(0) && !isJumping)
@@ -101,7 +101,7 @@ public class FrogController : MonoBehaviour
 
 			endPos = Input.mousePosition;
             endPos.z = Camera.main.nearClipPlane + 0.1f;
-            endPos = Camera.main.ViewportToWorldPoint(endPos);
+            endPos = Camera.main.ScreenToWorldPoint(endPos);
 			if (endPos.y > startPos.y)
 			{
 				

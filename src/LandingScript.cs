@@ -21,7 +21,7 @@ public class LandingScript : MonoBehaviour
     {
         if (leftRight)
         {
-            if (transform.position.x < -7f)
+            if (transform.localPosition.x < -7f)
             {
                 goTo = 9f;
             }

@@ -212,7 +212,7 @@ public class PlayerController : MonoBehaviour
         
         // Perform a jump only if the current state does not equal specific states 
 
-        Touch touch =  Input.GetTouch(0);
+        Touch touch = Input.touchCount > 0 ? Input.GetTouch(0) : new Touch { fingerId = -1 };
         
         if (!EventSystem.current.IsPointerOverGameObject(touch.fingerId))
         {

@@ -89,22 +89,18 @@ public class PushManager : MonoBehaviour {
     }
     void OneSignal_subscriptionObserver(OSSubscriptionStateChanges stateChanges)
     {
-        // Only 36-character values are kept. Writing the id into the *IDSet key also makes Load
-        // treat it as set on the next run.
+        // Only 36-character values are kept. The *IDSet keys are written only once the server
+        // has registered the ids.
         if (stateChanges.to.userId.Length == 36)
         {
             PlayerID = stateChanges.to.userId;
             PlayerPrefs.SetString("PlayerID",
                stateChanges.to.userId);
-            PlayerPrefs.SetString("PlayerIDSet",
-              stateChanges.to.userId);
         }
         if (stateChanges.to.pushToken.Length==36)
         {
             DeviceID = stateChanges.to.pushToken;
             PlayerPrefs.SetString("DeviceID",
-             stateChanges.to.pushToken);
-            PlayerPrefs.SetString("DeviceIDSet",
              stateChanges.to.pushToken);
         }
     }

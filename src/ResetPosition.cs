@@ -16,8 +16,8 @@ public class ResetPosition : MonoBehaviour
         if (transform.position.z < Camera.main.transform.position.z)
         {
             gameObject.SetActive(false);
-            transform.GetComponentInChildren <PiranahJump>().PiranaGroupe.SetActive(false);
-            transform.GetComponentInChildren <PiranahJump>().BubblesFx.SetActive(false);
+            transform.GetComponentInChildren <PiranahJump>(true).PiranaGroupe.SetActive(false);
+            transform.GetComponentInChildren <PiranahJump>(true).BubblesFx.SetActive(false);
         }
 
     }

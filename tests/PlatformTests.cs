@@ -87,6 +87,7 @@ namespace Tests
             piranha.position = Camera.main.transform.position - Vector3.forward;
             Play.Do("wait 0.1");
             Assert.False(piranha.gameObject.activeSelf);
+            Assert.False(piranha.GetComponent<PiranahJump>().PiranaGroupe.activeSelf);
         }
 
         [Fact]

@@ -119,6 +119,11 @@ namespace Tests
             Assert.Equal("Guest1", page.items[0].nickname);
             Assert.Equal(5, page.items[0].score);
             Assert.Equal("Froggy", Play.Server().nickname);
+
+            Response refused = null;
+            ApiManager.Instance.EditNickname("{\"nickname\":\"\"}", r => refused = r);
+            Play.Do("wait 0.1");
+            Assert.Equal(ResponseCode.Invalid, refused.error.code);
         }
     }
 }

@@ -24,6 +24,13 @@ namespace Tests
             Assert.Contains("Ads panel: hidden", watched);
             Assert.Contains("frog: on platform 3", watched);
             Assert.Equal(left - 1, GameManager.Instance.countDown);
+
+            Assert.Contains("Ads panel: shown", Play.Miss());
+            Ads.Result = UnityEngine.Monetization.ShowResult.Failed;
+            string failed = Play.Do("press watch-ad", "wait 1");
+            Ads.Result = UnityEngine.Monetization.ShowResult.Finished;
+            Assert.Contains("ad finished", failed);
+            Assert.Equal(GameState.GameOver, GameManager.Instance.gameState);
         }
 
         [Fact]
@@ -114,13 +121,16 @@ namespace Tests
         {
             string data = Play.Folder();
             Play.Start(data);
+            Play.Do("offline", "press push", "online");
+            Play.Start(data);
 
             Play.Do("press push");
             Assert.Equal("set", PlayerPrefs.GetString("DeviceIDSet"));
             Assert.Contains(PushManager.Instance.DeviceID, File.ReadAllText(Path.Combine(data, "server.json")));
 
+            OneSignal.StartInit(null, null).EndInit();
             Play.Do("press push");
-            Assert.Equal(PushManager.Instance.DeviceID, PlayerPrefs.GetString("DeviceIDSet"));
+            Assert.DoesNotContain(PushManager.Instance.DeviceID, File.ReadAllText(Path.Combine(data, "server.json")));
         }
     }
 }

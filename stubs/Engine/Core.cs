@@ -133,23 +133,23 @@ namespace UnityEngine
             return components.Find(c => type.IsInstanceOfType(c));
         }
 
-        public T GetComponentInChildren<T>() where T : class
+        public T GetComponentInChildren<T>(bool includeInactive = false) where T : class
         {
             List<T> found = new List<T>();
-            Collect(found, true);
+            Collect(found, true, includeInactive);
             return found.Count > 0 ? found[0] : null;
         }
 
         public T[] GetComponentsInChildren<T>() where T : class
         {
             List<T> found = new List<T>();
-            Collect(found, false);
+            Collect(found, false, false);
             return found.ToArray();
         }
 
-        void Collect<T>(List<T> found, bool first) where T : class
+        void Collect<T>(List<T> found, bool first, bool inactive) where T : class
         {
-            if (!activeInHierarchy || (first && found.Count > 0))
+            if (!(inactive || activeInHierarchy) || (first && found.Count > 0))
             {
                 return;
             }
@@ -162,7 +162,7 @@ namespace UnityEngine
             }
             foreach (Transform child in transform.children)
             {
-                child.gameObject.Collect(found, first);
+                child.gameObject.Collect(found, first, inactive);
             }
         }
 
@@ -222,7 +222,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
-        public T GetComponentInChildren<T>() where T : class { return gameObject.GetComponentInChildren<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive = false) where T : class { return gameObject.GetComponentInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() where T : class { return gameObject.GetComponentInParent<T>(); }
         public T[] GetComponentsInChildren<T>() where T : class { return gameObject.GetComponentsInChildren<T>(); }
     }

@@ -40,6 +40,7 @@ namespace UnityEngine
         public static Vector3 mousePosition { get { return Engine.MousePosition; } }
         public static bool GetMouseButtonDown(int button) { return button == 0 && Engine.mouseDown; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && Engine.mouseUp; }
+        public static int touchCount { get { return Engine.MouseHeld || Engine.mouseUp ? 1 : 0; } }
         public static Touch GetTouch(int index) { return new Touch { fingerId = index }; }
         public static bool GetKeyDown(KeyCode key) { return Engine.keysDown.Contains(key); }
     }
@@ -267,9 +268,9 @@ namespace UnityEngine
             return new Ray(transform.position, transform.rotation * local);
         }
 
-        public Vector3 ViewportToWorldPoint(Vector3 position)
+        public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            Vector3 local = new Vector3((position.x * 2 - 1) * TanHalf * Width / Height, (position.y * 2 - 1) * TanHalf, 1) * position.z;
+            Vector3 local = new Vector3((position.x / Width * 2 - 1) * TanHalf * Width / Height, (position.y / Height * 2 - 1) * TanHalf, 1) * position.z;
             return transform.position + transform.rotation * local;
         }
     }

@@ -1,6 +1,6 @@
 // Stand-in for Unity Ads (UnityEngine.Monetization), an ad service that is not rebuilt here: an ad
 // is ready once initialized while the device is online. Showing one pauses the app; on the next
-// frame the ad has played to its end and the app resumes.
+// frame the ad has played to its end (or as a test's own call sets Ads.Result) and the app resumes.
 using UnityStandIn;
 
 namespace UnityEngine.Monetization
@@ -33,7 +33,7 @@ namespace UnityEngine.Monetization
                 Engine.Events.Add("ad finished");
                 if (callbacks.finishCallback != null)
                 {
-                    callbacks.finishCallback(ShowResult.Finished);
+                    callbacks.finishCallback(Ads.Result);
                 }
                 Engine.SendAll("OnApplicationPause", false);
             });
@@ -58,5 +58,16 @@ namespace UnityEngine.Monetization
         {
             return IsReady(placementId) ? new ShowAdPlacementContent() : null;
         }
+    }
+}
+
+namespace UnityStandIn
+{
+    public static class Ads
+    {
+        /// <summary>
+        /// How the next ads end; only a test's own call sets another result than Finished.
+        /// </summary>
+        public static UnityEngine.Monetization.ShowResult Result = UnityEngine.Monetization.ShowResult.Finished;
     }
 }

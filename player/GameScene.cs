@@ -293,8 +293,8 @@ namespace Player
             controller.target = target.transform;
             Serialized(controller, "initialAngle", 45f);
             controller.myanim = Frog.AddComponent<Animator>();
-            Frog.AddComponent<rotttt>();
-            tessssst effect = Frog.AddComponent<tessssst>();
+            Frog.AddComponent<LookAtPointer>();
+            SpawnFx effect = Frog.AddComponent<SpawnFx>();
             effect.Frog = Frog;
             effect.Fx = Make("Fx", null);
             effect.Fx.AddComponent<ParticleSystem>();

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 
-public class rotttt : MonoBehaviour
+public class LookAtPointer : MonoBehaviour
 {
     public float XSensitivity = 2f;
 

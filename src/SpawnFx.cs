@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class tessssst : MonoBehaviour
+public class SpawnFx : MonoBehaviour
 {
     public GameObject Fx, Frog;
     void Start()

@@ -66,8 +66,6 @@ public class FrogController : MonoBehaviour
  
 		Vector3 initialVelocity = new Vector3(0f, velocity  * Mathf.Sin(angle), velocity * Mathf.Cos(angle));
 
-		float angleBetweenObjects = Vector3.Angle(Vector3.forward,planarTarget - planarPosition) * ((targetPos.x > transform.position.x) ? 1 : -1);
-
 		directionFire = new Vector3(endPos.x - startPos.x, 0 , endPos.y - startPos.y);
 		float rotateAngle = Vector3.SignedAngle (directionFire, Vector3.forward, Vector3.down);
 		Vector3 finalVelocity = Quaternion.AngleAxis(rotateAngle, Vector3.up) * initialVelocity;

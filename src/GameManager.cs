@@ -227,7 +227,7 @@ public class GameManager : MonoBehaviour
         // no sync happens here.
         if ((int)score < bestJumpCount)
         {
-            score = (float)bestJumpCount;
+            score = bestJumpCount;
 
             if (Application.internetReachability != NetworkReachability.NotReachable)
             {

@@ -51,7 +51,7 @@ public class LandingScript : MonoBehaviour
                 }
             }
            
-            if ((int)myType == (int)PlatformType.falling && GameManager.Instance.gameState != GameState.Continue)
+            if (myType == PlatformType.falling && GameManager.Instance.gameState != GameState.Continue)
             {
                 StartCoroutine(Fall());
             }
@@ -79,7 +79,7 @@ public class LandingScript : MonoBehaviour
         }
         myType = (PlatformType)type;
         FallTime = .5f;
-        if ((int)myType == (int)PlatformType.UpDown)
+        if (myType == PlatformType.UpDown)
         {
             transform.GetChild(0).GetComponent<Animation>().enabled = true;
             transform.GetChild(0).GetComponent<Animation>().clip = PlatformsManager.Instance.clips[animType];
@@ -90,7 +90,7 @@ public class LandingScript : MonoBehaviour
             transform.GetChild(0).GetComponent<Animation>().enabled = false;
         }
 
-        if ((int)myType == (int)PlatformType.leftRight)
+        if (myType == PlatformType.leftRight)
         {
             leftRight = true;
         }

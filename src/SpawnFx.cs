@@ -13,7 +13,6 @@ public class SpawnFx : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.Space))
         {
-            Quaternion rot = new Quaternion(0, 0, 0, 0);
             GameObject go = Instantiate(Fx, Frog.transform.position, Fx.transform.rotation);
             go.GetComponent<ParticleSystem>().Play();
         }

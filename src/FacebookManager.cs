@@ -124,7 +124,6 @@ public class FacebookManager : MonoBehaviour {
         {
             if (FB.IsLoggedIn)
             {
-                AccessToken aToken = AccessToken.CurrentAccessToken;
                 FetchFBProfile();
                 
 
@@ -187,7 +186,7 @@ public class FacebookManager : MonoBehaviour {
 
            
 
-                if (res.error.code == 0)
+                if (res.error.code == ResponseCode.OK)
                 {
 
 
@@ -240,7 +239,7 @@ public class FacebookManager : MonoBehaviour {
 
                     ApiManager.Instance.GetInfos((Response player) =>
                     {
-                        if (player.error.code == 0)
+                        if (player.error.code == ResponseCode.OK)
                         {
                             PanelAction.Instance.Close();
 
@@ -285,7 +284,7 @@ public class FacebookManager : MonoBehaviour {
                     PlayerPrefs.SetFloat("connectfb", 1);
                     ApiManager.Instance.GetInfos((Response player) =>
                     {
-                        if (player.error.code == 0)
+                        if (player.error.code == ResponseCode.OK)
                         {
                             PanelAction.Instance.Close();
                             PanelPopup.Instance.Open(LocalizationManager.instance.GetLocalizedValue("Welcome" )+ " " + player.data.value.nickname);
@@ -368,7 +367,7 @@ public class FacebookManager : MonoBehaviour {
                 
                 ApiManager.Instance.GetInfos((r) =>
                 {
-                    if (r.error.code == 0)
+                    if (r.error.code == ResponseCode.OK)
                     {
                         if (r.data.value.items.Length > 0)
                         {
@@ -390,7 +389,7 @@ public class FacebookManager : MonoBehaviour {
                 GameManager.Instance.bestJumpCount = 0;
                 ApiManager.Instance.Register((r) =>
                 {
-                    if (r.error.code == 0)
+                    if (r.error.code == ResponseCode.OK)
                     {
 
                         if (r.data.value.items.Length > 0)

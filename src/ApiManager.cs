@@ -128,7 +128,6 @@ public class ApiManager : MonoBehaviour
                     {
                         PanelBuy.Instance.UpdatePlayerInfo(r.data.value.nickname, r.data.value.floos, r.data.value.score,false);
                     }
-                    ;
                 }
             });
         }

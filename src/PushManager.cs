@@ -48,7 +48,7 @@ public class PushManager : MonoBehaviour {
     }
     public void SetUpDevice ()
     {
-        OneSignal.subscriptionObserver += OneSignal_subscriptionObserver; ;
+        OneSignal.subscriptionObserver += OneSignal_subscriptionObserver;
         // Registers only when neither flag is set.
         if (!PlayerIDSet && !DeviceIDSet)
         {

@@ -13,7 +13,7 @@ public class EnviromentController : MonoBehaviour
     private Color baseColor, finalColor;
     public float speed;
 
-    int i = 0;
+    int colorIndex = 0;
 
     //gradient
     float startTime;
@@ -44,12 +44,12 @@ public class EnviromentController : MonoBehaviour
         lastT = Time.time - startTime;
         if (lastT > timeToChangeColor)
         {
-            i = (i + 1) % 10;
+            colorIndex = (colorIndex + 1) % 10;
             j *= -1;
             startTime = Time.time;
         }
 
-        baseColor = Color.Lerp(color[i], color[(i + 1) % 10], lastT);
+        baseColor = Color.Lerp(color[colorIndex], color[(colorIndex + 1) % 10], lastT);
 
         emission = floor + Mathf.PingPong(Time.time * speed, ceiling - floor);
         envLight.SetFloat("_MKGlowPower", emission);
